@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Unity adds an AudioSource when this component is attached.
+/// </summary>
+[RequireComponent(typeof(AudioSource))]
+public class PlayVideo : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+}
