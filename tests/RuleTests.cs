@@ -10,8 +10,10 @@ public class RuleTests
     [Fact]
     public void ScoreCapsAt100AndIllegalSubStagesAreIgnored()
     {
-        World(() => Level.Pickup<SporeItem>("Spore", new Vector2(0, 0.5f)));
+        World();
         Host.PressKey(KeyCode.F7);
+        Host.Run(0.02f);
+        Level.Pickup<SporeItem>("Spore", new Vector2(0, 0.5f));
         Host.Run(0.1f);
         Assert.Equal(100, controller.score);
         Assert.Equal("100 / 100", controller.scoreText.text);

@@ -8,12 +8,17 @@ using static Scenes;
 /// </summary>
 public class WorldTests
 {
-    static Rigidbody2D CanonBullet()
+    static void Canon(bool facingRight)
     {
+        GameObject go = Level.Box("Canon", new Vector2(6, 0.5f), new Vector2(1, 1));
+        go.AddComponent<AudioSource>();
+        Canon canon = go.AddComponent<Canon>();
+        canon.shootingDelay = 1;
+        canon.facingRight = facingRight;
         GameObject bullet = Level.Prefab("CanonBullet", new Vector2(0.4f, 0.4f), true);
         bullet.GetComponent<Rigidbody2D>().gravityScale = 0;
         bullet.AddComponent<CanonBullet>();
-        return bullet.GetComponent<Rigidbody2D>();
+        canon.bullet = bullet.GetComponent<Rigidbody2D>();
     }
 
     [Fact]
@@ -65,14 +70,7 @@ public class WorldTests
     [Fact]
     public void CanonFiresEveryDelayBulletsThatHurtAndBreakOnPlatforms()
     {
-        World(() =>
-        {
-            GameObject go = Level.Box("Canon", new Vector2(6, 0.5f), new Vector2(1, 1));
-            go.AddComponent<AudioSource>();
-            Canon canon = go.AddComponent<Canon>();
-            canon.shootingDelay = 1;
-            canon.bullet = CanonBullet();
-        });
+        World(() => Canon(false));
         Host.Run(1.5f);
         Assert.Equal(100, hero.health.percent, 3);
         Host.Run(0.5f);
@@ -80,12 +78,7 @@ public class WorldTests
 
         World(() =>
         {
-            GameObject go = Level.Box("Canon", new Vector2(6, 0.5f), new Vector2(1, 1));
-            go.AddComponent<AudioSource>();
-            Canon canon = go.AddComponent<Canon>();
-            canon.shootingDelay = 1;
-            canon.facingRight = true;
-            canon.bullet = CanonBullet();
+            Canon(true);
             Level.Ground(new Vector2(8, 1), new Vector2(1, 2));
         });
         Host.Run(1.04f);

@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return o != null; }
-        public override bool Equals(object other) { return other is Object && this == (Object)other; }
+        public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return id; }
 
         /// <summary>
