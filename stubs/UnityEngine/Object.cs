@@ -36,6 +36,16 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
+            Transform t = (original as GameObject ?? ((Component)(Object)original).gameObject).transform;
+            return Instantiate(original, t.position, t.rotation);
+        }
+
+        /// <summary>
+        /// Copies the original's object with its children into the scene, active, placed before
+        /// the copies awake, and returns the copy's matching component.
+        /// </summary>
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
             GameObject root = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var copies = new List<GameObject>();
@@ -57,19 +67,13 @@ namespace UnityEngine
                 foreach (Component c in copy.components)
                 {
                     Remap(c, map);
-                }
-            }
-            foreach (GameObject copy in copies)
-            {
-                foreach (Component c in copy.components)
-                {
                     c.Cloned(map);
                 }
             }
             GameObject top = copies[0];
             top.transform.parent = null;
-            top.transform.localPosition = root.transform.position;
-            top.transform.rotation = root.transform.rotation;
+            top.transform.localPosition = position;
+            top.transform.rotation = rotation;
             top.activeSelf = true;
             Host.objects.AddRange(copies);
             foreach (GameObject copy in copies)
@@ -77,15 +81,6 @@ namespace UnityEngine
                 copy.Awaken();
             }
             return (T)map[original];
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = (copy as GameObject ?? ((Component)(Object)copy).gameObject).transform;
-            t.localPosition = position;
-            t.rotation = rotation;
-            return copy;
         }
 
         /// <summary>
