@@ -159,8 +159,7 @@ namespace UnityEngine
             foreach (Collider2D c in m_trigger.colliders)
             {
                 if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) continue;
-                Bounds b = c.bounds;
-                if (p.position.x >= b.min.x && p.position.x <= b.max.x && p.position.y >= b.min.y && p.position.y <= b.max.y) return true;
+                if (c.bounds.Contains(p.position)) return true;
             }
             return false;
         }

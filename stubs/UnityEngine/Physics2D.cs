@@ -11,6 +11,8 @@ namespace UnityEngine
 
         public Vector3 min { get { return center - size / 2; } }
         public Vector3 max { get { return center + size / 2; } }
+
+        internal bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y; }
     }
 
     public class Collider2D : Behaviour
@@ -150,21 +152,27 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider2D> colliders = Live<Collider2D>();
-            var solids = colliders.FindAll(c => !c.isTrigger && c.Body() == null);
+            List<Rigidbody2D> bodies = colliders.ConvertAll(c => c.Body());
+            var solids = new List<Collider2D>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                if (!colliders[i].isTrigger && bodies[i] == null) solids.Add(colliders[i]);
+            }
             foreach (Rigidbody2D body in Live<Rigidbody2D>())
             {
                 body.velocity += new Vector2(0, -Gravity * body.gravityScale * Time.deltaTime);
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
-                foreach (Collider2D c in colliders)
+                for (int i = 0; i < colliders.Count; i++)
                 {
-                    if (c.isTrigger || c.Body() != body) continue;
+                    Collider2D c = colliders[i];
+                    if (c.isTrigger || bodies[i] != body) continue;
                     foreach (Collider2D s in solids)
                     {
                         if (!ignored.Contains(Key(c, s))) PushOut(body, c.bounds, s.bounds);
                     }
                 }
             }
-            SendContacts(colliders);
+            SendContacts(colliders, bodies);
         }
 
         static void PushOut(Rigidbody2D body, Bounds a, Bounds b)
@@ -188,10 +196,9 @@ namespace UnityEngine
             body.velocity = v;
         }
 
-        static void SendContacts(List<Collider2D> colliders)
+        static void SendContacts(List<Collider2D> colliders, List<Rigidbody2D> bodies)
         {
             var current = new Dictionary<long, Collider2D[]>();
-            List<Rigidbody2D> bodies = colliders.ConvertAll(c => c.Body());
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -258,7 +265,7 @@ namespace UnityEngine
             foreach (Collider2D c in Query(layerMask, b => true))
             {
                 Bounds b = c.bounds;
-                if (origin.x >= b.min.x && origin.x <= b.max.x && origin.y >= b.min.y && origin.y <= b.max.y) continue;
+                if (b.Contains(origin)) continue;
                 float enter = 0, exit = float.PositiveInfinity;
                 if (!Slab(origin.x, dir.x, b.min.x, b.max.x, ref enter, ref exit) || !Slab(origin.y, dir.y, b.min.y, b.max.y, ref enter, ref exit)) continue;
                 if (enter <= nearestDistance)
