@@ -147,7 +147,7 @@ public static class Level
         item.transform.parent = items.transform;
         item.transform.position = position;
         GameObject pickup = Box(name + "Pickup", position, new Vector2(0.5f, 0.5f), "Item", "Default", true, item.transform);
-        pickup.AddComponent<AudioSource>();
+        pickup.AddComponent<AudioSource>().clip = new AudioClip();
         pickup.AddComponent<SetGrandParentToNearbyPlatform>();
         return pickup.AddComponent<T>();
     }
@@ -157,7 +157,7 @@ public static class Level
         var item = new GameObject("HealthItem");
         item.SetActive(false);
         GameObject pickup = Box("HealthItemPickup", Vector2.zero, new Vector2(0.5f, 0.5f), "Item", "Default", true, item.transform);
-        pickup.AddComponent<AudioSource>();
+        pickup.AddComponent<AudioSource>().clip = new AudioClip();
         pickup.AddComponent<HealthItem>();
         Host.Prefab(item);
         return item;

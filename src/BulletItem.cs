@@ -18,7 +18,7 @@ public class BulletItem : MonoBehaviour
 	    if(other.tag == "Player")
         {
             other.GetComponent<PlayerController>().AddBullet(5);
-            audioSource.Play();
+            AudioSource.PlayClipAtPoint(audioSource.clip, transform.position);
             Destroy(gameObject.transform.parent.gameObject);
         }
     }

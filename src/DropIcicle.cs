@@ -45,7 +45,7 @@ public class DropIcicle : MonoBehaviour
         hit = Physics2D.Raycast(transform.position, Vector2.down, 0.8f, LayerMask.GetMask("Ground"));
         if (hit)
         {
-            audioSource.Play();
+            AudioSource.PlayClipAtPoint(audioSource.clip, transform.position);
             Destroy(transform.parent.gameObject);
 
             if (breakEffect != null)

@@ -109,6 +109,10 @@ public class GroundUnit : MonoBehaviour
             // Only the sign of distance is used for facing; the step size is maxSpeed × deltaTime,
             // e.g. 8 × 0.02 = 0.16 units.
             distance = maxSpeed * Time.deltaTime * (transform.position.x < targetPosition.x ? 1 : -1);
+            if (rigidbody2D)
+            {
+                targetPosition.y = transform.position.y;
+            }
             // The position is moved directly rather than through velocity, so physics forces only
             // act vertically between steps.
             transform.position = Vector2.MoveTowards(transform.position, targetPosition, Mathf.Abs(distance)); 

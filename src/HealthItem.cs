@@ -17,7 +17,7 @@ public class HealthItem : MonoBehaviour
 
             // Heals 70% of max. For example, maxHp 10 heals 7.
             health.Heal(health.maxHp * 0.7f);
-            audioSource.Play();
+            AudioSource.PlayClipAtPoint(audioSource.clip, transform.position);
 
             // The pickup sits on a child object, and the whole parent item is removed.
             Destroy(gameObject.transform.parent.gameObject);

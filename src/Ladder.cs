@@ -112,6 +112,7 @@ public class Ladder : MonoBehaviour
         player.climbingLadder = false;
 
         player.animator.SetBool("Climb", false);
+        player.animator.speed = 1;
 
         // Detaching restores gravity only. Collisions come back through Update or LadderCheckArea.
         rigid.gravityScale = 1;

@@ -83,6 +83,8 @@ public class PlayerController : MonoBehaviour
     private void Health_OnDead()
     {
         animator.SetBool("Dead", true);
+        // A hero standing still on a ladder has its animation paused; the death must play.
+        animator.speed = 1;
         rigidbody2D.velocity = Vector2.zero;
         foreach (Transform indicator in indicators)
         {
@@ -156,8 +158,7 @@ public class PlayerController : MonoBehaviour
             bulletInstance.gravityScale = 1;
             bulletInstance.gameObject.AddComponent<JumpingBullet>();
 
-            audioSource.clip = attackClip;
-            audioSource.Play();
+            audioSource.PlayOneShot(attackClip);
 
             // Always spends the front indicator; the ring re-spaces itself next physics step.
             Destroy(indicators[0].gameObject);
@@ -375,8 +376,7 @@ public class PlayerController : MonoBehaviour
 
     void PlaySFX(AudioClip audioClip)
     {
-        audioSource.clip = audioClip;
-        audioSource.Play();
+        audioSource.PlayOneShot(audioClip);
     }
 
 }

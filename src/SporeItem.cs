@@ -17,7 +17,7 @@ public class SporeItem : MonoBehaviour
         {
             // Adds one point. The setter caps at 100, the value that opens the goal portals.
             controller.score++;
-            audioSource.Play();
+            AudioSource.PlayClipAtPoint(audioSource.clip, transform.position);
             // The pickup sits on a child object, and the whole parent item is removed.
             Destroy(gameObject.transform.parent.gameObject);
         }

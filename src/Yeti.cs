@@ -225,7 +225,6 @@ public class Yeti : MonoBehaviour
 
     void PlaySFX(AudioClip audioClip)
     {
-        audioSource.clip = audioClip;
-        audioSource.Play();
+        audioSource.PlayOneShot(audioClip);
     }
 }

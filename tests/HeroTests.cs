@@ -90,11 +90,13 @@ public class HeroTests
     public void BulletItemAddsFiveShotsOrbitingTheHeroAndIsRemoved()
     {
         BulletItem item = null;
-        World(() => item = Level.Pickup<BulletItem>("BulletItem", new Vector2(0, 0.5f)));
+        AudioClip clip = null;
+        World(() => clip = (item = Level.Pickup<BulletItem>("BulletItem", new Vector2(0, 0.5f))).GetComponent<AudioSource>().clip);
         Host.Run(0.1f);
         Assert.Equal("5", hero.fireCount.text);
         Assert.Same(hero.fireOn, hero.fireButton.sprite);
         Assert.True(item == null);
+        Assert.Same(clip, GameObject.Find("One shot audio").GetComponent<AudioSource>().clip);
         Transform indicator = GameObject.Find("Indicator").transform;
         Assert.Equal(1, Vector2.Distance(indicator.position, hero.transform.position), 2);
     }
@@ -169,25 +171,40 @@ public class HeroTests
     [Fact]
     public void LadderAttachesClimbsThroughPlatformsAndJumpingLetsGo()
     {
-        World(() =>
+        System.Action ladderScene = () =>
         {
             var root = new GameObject("LadderRoot");
             GameObject go = Level.Box("Ladder", new Vector2(0, 3), new Vector2(1, 6), "Ladder", "Default", true, root.transform);
             Ladder ladder = go.AddComponent<Ladder>();
             go.GetComponent<LadderCheckArea>().ladder = ladder;
             Level.Ground(new Vector2(0, 3), new Vector2(4, 1));
-        });
+        };
+        World(ladderScene);
         joyStick.TopDown();
         Host.Run(1f);
         Assert.True(hero.climbingLadder);
         Assert.Equal(0, body.gravityScale);
         Assert.True(hero.transform.position.y > 4);
 
+        joyStick.TopUp();
+        Host.Run(0.02f);
+        Assert.Equal(0, animator.speed);
         joyStick.JumpDown();
         Host.Run(0.02f);
-        joyStick.TopUp();
         Assert.False(hero.climbingLadder);
         Assert.Equal(1, body.gravityScale);
+        Assert.Equal(1, animator.speed);
+
+        // Dying while still on the ladder still plays the death through to GameOver.
+        Host.Scene("GameOver", () => { });
+        World(ladderScene);
+        joyStick.TopDown();
+        Host.Run(0.5f);
+        joyStick.TopUp();
+        Host.Run(0.02f);
+        hero.health.TakeDamage(hero.transform, 10, 0);
+        Host.Run(3f);
+        Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

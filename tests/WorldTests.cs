@@ -25,10 +25,12 @@ public class WorldTests
     public void SporeAddsOneToTheScoreTextAndIsRemoved()
     {
         SporeItem spore = null;
-        World(() => spore = Level.Pickup<SporeItem>("Spore", new Vector2(0, 0.5f)));
+        AudioClip clip = null;
+        World(() => clip = (spore = Level.Pickup<SporeItem>("Spore", new Vector2(0, 0.5f))).GetComponent<AudioSource>().clip);
         Host.Run(0.1f);
         Assert.Equal("1 / 100", controller.scoreText.text);
         Assert.True(spore == null);
+        Assert.Same(clip, GameObject.Find("One shot audio").GetComponent<AudioSource>().clip);
     }
 
     [Fact]
@@ -59,12 +61,14 @@ public class WorldTests
             icicle.transform.position = new Vector2(0, 5);
             icicle.AddComponent<Rigidbody2D>().gravityScale = 0;
             GameObject tip = Level.Box("IcicleTip", new Vector2(0, 5), new Vector2(0.5f, 1), "Untagged", "Default", true, icicle.transform);
-            tip.AddComponent<AudioSource>();
+            tip.AddComponent<AudioSource>().clip = new AudioClip();
             tip.AddComponent<DropIcicle>();
         });
-        Host.Run(2f);
+        AudioClip clip = GameObject.Find("IcicleTip").GetComponent<AudioSource>().clip;
+        Host.Run(1.2f);
         Assert.Equal(70, hero.health.percent, 3);
         Assert.True(icicle == null);
+        Assert.Same(clip, GameObject.Find("One shot audio").GetComponent<AudioSource>().clip);
     }
 
     [Fact]
@@ -180,6 +184,17 @@ public class WorldTests
     public void YetiChasesPlaysItsPatternsAndItsDeathEndsTheStage()
     {
         Yeti yeti = null;
+        World(() =>
+        {
+            Level.Ground(new Vector2(6, 2), new Vector2(2, 1));
+            yeti = Yeti(new Vector2(6, 3));
+            yeti.GetComponent<GroundUnit>().detectRadius = 0.5f;
+        });
+        Host.Run(2f);
+        // It roams 5 to the left, off its ledge, and lands on the ground below.
+        Assert.Equal(1, yeti.transform.position.x, 0);
+        Assert.Equal(0.5f, yeti.transform.position.y, 2);
+
         World(() => yeti = Yeti(new Vector2(5, 0.5f)));
         Animator yetiAnimator = yeti.GetComponent<Animator>();
         Host.Run(2f);

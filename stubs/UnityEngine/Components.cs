@@ -97,7 +97,13 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object { }
+    /// <summary>
+    /// A blank clip; it lasts one second.
+    /// </summary>
+    public class AudioClip : Object
+    {
+        public float length { get { return 1; } }
+    }
 
     public class AudioSource : Behaviour
     {
@@ -106,6 +112,24 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
+
+        /// <summary>
+        /// Plays the clip without making it this source's clip.
+        /// </summary>
+        public void PlayOneShot(AudioClip clip) { isPlaying = true; }
+
+        /// <summary>
+        /// Plays the clip on a new object at the position, removed when the clip ends.
+        /// </summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var go = new GameObject("One shot audio");
+            go.transform.position = position;
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.Play();
+            Destroy(go, clip.length);
+        }
     }
 
     public enum ParticleSystemTriggerEventType
