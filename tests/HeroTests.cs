@@ -96,7 +96,7 @@ public class HeroTests
         Assert.Equal("5", hero.fireCount.text);
         Assert.Same(hero.fireOn, hero.fireButton.sprite);
         Assert.True(item == null);
-        Assert.Same(clip, GameObject.Find("One shot audio").GetComponent<AudioSource>().clip);
+        Assert.Same(clip, oneShotClip);
         Transform indicator = GameObject.Find("Indicator").transform;
         Assert.Equal(1, Vector2.Distance(indicator.position, hero.transform.position), 2);
     }

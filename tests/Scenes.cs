@@ -16,6 +16,7 @@ static class Scenes
 
     public static Rigidbody2D body { get { return hero.GetComponent<Rigidbody2D>(); } }
     public static Animator animator { get { return hero.GetComponent<Animator>(); } }
+    public static AudioClip oneShotClip { get { return GameObject.Find("One shot audio").GetComponent<AudioSource>().clip; } }
 
     /// <summary>
     /// The hero at (0, 0.5) on wide ground, with camera, GameController, keypad and fade; then

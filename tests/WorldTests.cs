@@ -30,7 +30,7 @@ public class WorldTests
         Host.Run(0.1f);
         Assert.Equal("1 / 100", controller.scoreText.text);
         Assert.True(spore == null);
-        Assert.Same(clip, GameObject.Find("One shot audio").GetComponent<AudioSource>().clip);
+        Assert.Same(clip, oneShotClip);
     }
 
     [Fact]
@@ -68,7 +68,7 @@ public class WorldTests
         Host.Run(1.2f);
         Assert.Equal(70, hero.health.percent, 3);
         Assert.True(icicle == null);
-        Assert.Same(clip, GameObject.Find("One shot audio").GetComponent<AudioSource>().clip);
+        Assert.Same(clip, oneShotClip);
     }
 
     [Fact]
