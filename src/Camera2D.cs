@@ -49,13 +49,13 @@ public class Camera2D : MonoBehaviour
         if (topLeft && bottomRight)
         {
             float screenRatio = (float)Screen.width / (float)Screen.height;
-            // This is the full view height, and it is halved in the clamp. For example, size 5 at
+            // The clamp halves the full view size. For example, size 5 at
             // 16:9 gives height 10 and width 17.78, so x stays within 8.89 of each edge.
-            float camHalfHeight = camera.orthographicSize * 2f;
-            float camHalfWidth = camHalfHeight * screenRatio;
+            float camHeight = camera.orthographicSize * 2f;
+            float camWidth = camHeight * screenRatio;
             transform.position = new Vector3(
-                            Mathf.Clamp(transform.position.x, topLeft.position.x + (camHalfWidth / 2), bottomRight.position.x - (camHalfWidth / 2)),
-                            Mathf.Clamp(transform.position.y, bottomRight.position.y + (camHalfHeight / 2), topLeft.position.y - (camHalfHeight / 2)),
+                            Mathf.Clamp(transform.position.x, topLeft.position.x + (camWidth / 2), bottomRight.position.x - (camWidth / 2)),
+                            Mathf.Clamp(transform.position.y, bottomRight.position.y + (camHeight / 2), topLeft.position.y - (camHeight / 2)),
                             transform.position.z);
         }
     }

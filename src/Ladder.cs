@@ -56,7 +56,7 @@ public class Ladder : MonoBehaviour
         // detached. This relies on groundedPlatform being set whenever grounded.
         if (player.grounded)
         {
-            bool iCantSeeThisLadder = true;
+            bool groundedOffLadder = true;
 
             foreach (Collider2D c in collidersToOff)
             {
@@ -68,12 +68,12 @@ public class Ladder : MonoBehaviour
 
                 if (player.groundedPlatform.transform.Equals(c.transform))
                 {
-                    iCantSeeThisLadder = false;
+                    groundedOffLadder = false;
                     break;
                 }
             }
 
-            if (iCantSeeThisLadder && player.climbingLadder && JoyStick.vertical < 0)
+            if (groundedOffLadder && player.climbingLadder && JoyStick.vertical < 0)
             {
                 DetachPlayer();
             }

@@ -32,7 +32,7 @@ public class PlayerController : MonoBehaviour
     private float bulletSpeed = 7f;
     internal bool canJump = true;
     private float indicatorRotation;
-    private float iceSpwanDelayTime;
+    private float iceSpawnDelayTime;
 
     [SerializeField]
     internal bool climbingLadder = false;
@@ -209,10 +209,10 @@ public class PlayerController : MonoBehaviour
         if (sliding)
         {
             xv = (facingRight ? 1 : -1) * maxSpeed;
-            if (Time.time - iceSpwanDelayTime > 0.075f)
+            if (Time.time - iceSpawnDelayTime > 0.075f)
             {
                 Instantiate(iceEffect, transform.position + new Vector3(0, -0.8f), transform.rotation);
-                iceSpwanDelayTime = Time.time;
+                iceSpawnDelayTime = Time.time;
             }
         }
 
