@@ -48,7 +48,7 @@ public class Camera2D : MonoBehaviour
         // Clamping comes after shake, so shake cannot push the view past the bounds.
         if (topLeft && bottomRight)
         {
-            float screenRatio = (float)Screen.width / (float)Screen.height;
+            float screenRatio = (float)Screen.width / Screen.height;
             // The clamp halves the full view size. For example, size 5 at
             // 16:9 gives height 10 and width 17.78, so x stays within 8.89 of each edge.
             float camHeight = camera.orthographicSize * 2f;

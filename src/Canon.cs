@@ -31,11 +31,11 @@ public class Canon : MonoBehaviour
             {
                 // The bullet spawns one unit ahead of the muzzle on the facing side, so it never
                 // starts inside the cannon.
-                bulletInstance = Instantiate(bullet, transform.position + offset, Quaternion.Euler(Vector3.zero)) as Rigidbody2D;
+                bulletInstance = Instantiate(bullet, transform.position + offset, Quaternion.Euler(Vector3.zero));
                 bulletInstance.velocity = new Vector2(bulletSpeed, 0);
             } else
             {
-                bulletInstance = Instantiate(bullet, transform.position + (offset * -1), Quaternion.Euler(Vector3.zero)) as Rigidbody2D;
+                bulletInstance = Instantiate(bullet, transform.position + (offset * -1), Quaternion.Euler(Vector3.zero));
                 bulletInstance.velocity = new Vector2(-bulletSpeed, 0);
                 // A left-facing bullet has its x scale negated so its sprite points the way it
                 // travels.

@@ -50,7 +50,7 @@ public class DropIcicle : MonoBehaviour
 
             if (breakEffect != null)
             {
-                var obj = Instantiate(breakEffect, transform.position - new Vector3(0, 0.5f), transform.rotation) as Transform;
+                var obj = Instantiate(breakEffect, transform.position - new Vector3(0, 0.5f), transform.rotation);
                 // The effect is parented to the ground it hit, so it moves with that ground.
                 obj.parent = hit.collider.transform;
             }

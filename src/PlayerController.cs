@@ -142,12 +142,12 @@ public class PlayerController : MonoBehaviour
             Rigidbody2D bulletInstance;
             if (facingRight)
             {
-                bulletInstance = Instantiate(bullet, transform.position, Quaternion.Euler(Vector3.zero)) as Rigidbody2D;
+                bulletInstance = Instantiate(bullet, transform.position, Quaternion.Euler(Vector3.zero));
                 bulletInstance.velocity = new Vector2(bulletSpeed, 0);
             }
             else
             {
-                bulletInstance = Instantiate(bullet, transform.position, Quaternion.Euler(Vector3.zero)) as Rigidbody2D;
+                bulletInstance = Instantiate(bullet, transform.position, Quaternion.Euler(Vector3.zero));
                 bulletInstance.velocity = new Vector2(-bulletSpeed, 0);
                 Vector3 scale = bulletInstance.GetComponent<Transform>().localScale;
                 scale.x *= -1;
@@ -238,8 +238,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        float move = 0;
-        move = JoyStick.horizontal;
+        float move = JoyStick.horizontal;
         animator.SetFloat("Speed", Mathf.Abs(move));
 
         if (grounded || climbingLadder)

@@ -10,11 +10,9 @@ public class SetGrandParentToNearbyPlatform : MonoBehaviour
         var hit = Physics2D.Raycast(transform.position, Vector2.down, 1, LayerMask.GetMask("Ground"));
         if(hit.collider != null)
         {
-            var collider = hit.collider;
-
             if(transform.parent != null && transform.parent.parent != null)
             {
-                transform.parent.parent = collider.transform;
+                transform.parent.parent = hit.collider.transform;
             }
         }
     }
