@@ -111,6 +111,8 @@ public class GroundUnit : MonoBehaviour
             distance = maxSpeed * Time.deltaTime * (transform.position.x < targetPosition.x ? 1 : -1);
             if (rigidbody2D)
             {
+                // Units with a Rigidbody2D keep their current height so gravity and jumps own the y
+                // axis.
                 targetPosition.y = transform.position.y;
             }
             // The position is moved directly rather than through velocity, so physics forces only
@@ -145,12 +147,6 @@ public class GroundUnit : MonoBehaviour
     {
         moving = true;
         targetPosition = target;
-        if (rigidbody2D)
-        {
-            // Units with a Rigidbody2D keep their current height so gravity and jumps own the y
-            // axis.
-            targetPosition.y = transform.position.y;
-        }
     }
 
     public void Stop()
